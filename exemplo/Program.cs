@@ -82,10 +82,10 @@ public static class Program
         GameObject[] janelas = { p.UIMenu, p.UILobby, p.UIJogo, p.PainelPausa, p.PainelOpcoes, p.PainelVitoria };
 
         Console.WriteLine($"{passo}: contador {(p.Contador.gameObject.activeSelf ? p.Contador.text : "-")}, placar {cena.Esquerdo.PontosTxt.text} x {cena.Direito.PontosTxt.text}, "
-            + $"{Time(cena.Esquerdo)} / {Time(cena.Direito)}, janelas: {string.Join(" ", janelas.Where(j => j.activeSelf).Select(j => j.name))}");
+            + $"{Equipe(cena.Esquerdo)} / {Equipe(cena.Direito)}, janelas: {string.Join(" ", janelas.Where(j => j.activeSelf).Select(j => j.name))}");
     }
 
-    static string Time(GerenciadorDeTime time)
+    static string Equipe(GerenciadorDeTime time)
     {
         string ponto = time.PontoMarcadoTxt.gameObject.activeSelf ? $" \"{time.PontoMarcadoTxt.text}\"" : "";
         return $"{time.name} {time.ConjuntoDosToques.Count(t => t.activeSelf)} toques{ponto}";

@@ -305,10 +305,11 @@ public class Testes
     [Fact]
     public void Camera()
     {
+        cena.Camera.Offset = new Vector3(1, 2, -10);
         Cena.Quadros(0.05f);
         cena.Bola.transform.position = new Vector2(3, 2);
         Cena.Quadros(0.05f);
-        Assert.Equal(new Vector3(3, 2, -10), cena.Camera.transform.position);
+        Assert.Equal(new Vector3(4, 4, -10), cena.Camera.transform.position);
     }
 
     [Fact]

@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             foreach (var mb in componentes.OfType<MonoBehaviour>().ToList())
             {
-                mb.Chamar(methodName, value);
+                mb.Chamar(methodName, new[] { value });
             }
         }
     }
@@ -145,10 +145,10 @@ namespace UnityEngine
     {
         internal bool iniciado;
 
-        internal void Chamar(string metodo, params object[] valores)
+        internal void Chamar(string metodo, object[] valores = null)
         {
             var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DoNotWrapExceptions;
-            GetType().GetMethod(metodo, flags)?.Invoke(this, flags, null, valores.Length > 0 ? valores : null, null);
+            GetType().GetMethod(metodo, flags)?.Invoke(this, flags, null, valores, null);
         }
     }
 
