@@ -68,7 +68,7 @@ public class Bola : MonoBehaviour
         circuloCol.sharedMaterial = MaterialFisico;
 
         // A power-up effect lasts about ten seconds of unpaused frames, since ContagemBounce only
-        // grows while bounciness is off 0.5.
+        // grows while bounciness is off 0.5 and the match is not paused.
         if (ContagemBounce >= 10)
         {
             MaterialFisico.bounciness = 0.5f;
@@ -80,7 +80,7 @@ public class Bola : MonoBehaviour
         // literal 0.5f.
         if (MaterialFisico.bounciness != 0.5f)
         {
-            ContagemBounce += Time.deltaTime;
+            ContagemBounce += gerenciador.Pausado ? 0 : Time.deltaTime;
 
             if (MaterialFisico.bounciness < 0.5f)
             {

@@ -64,7 +64,7 @@ public class GerenciadorDePartidas : MonoBehaviour
 
     /// <summary>
     /// Write-only: setting it freezes or thaws every player and, outside the countdown, the ball,
-    /// then reapplies their saved velocity as a force.
+    /// then gives them back their saved velocity.
     /// </summary>
     bool pausa
     {
@@ -75,6 +75,7 @@ public class GerenciadorDePartidas : MonoBehaviour
                 foreach (var p in jogadores)
                 {
                     p.GetComponent<Rigidbody2D>().isKinematic = true;
+                    p.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
                 }
                 PainelPausa.SetActive(true);
 
@@ -94,12 +95,12 @@ public class GerenciadorDePartidas : MonoBehaviour
                     if (p.GetComponent<Jogador>())
                     {
                         p.GetComponent<Rigidbody2D>().isKinematic = false;
-                        p.GetComponent<Rigidbody2D>().AddForce(p.GetComponent<Jogador>().PegarVelocidade());
+                        p.GetComponent<Rigidbody2D>().velocity = p.GetComponent<Jogador>().PegarVelocidade();
                     }
                     else
                     {
                         p.GetComponent<Rigidbody2D>().isKinematic = false;
-                        p.GetComponent<Rigidbody2D>().AddForce(p.GetComponent<Bot>().PegarVelocidade());
+                        p.GetComponent<Rigidbody2D>().velocity = p.GetComponent<Bot>().PegarVelocidade();
                     }
                 }
                 PainelPausa.SetActive(false);
@@ -109,7 +110,7 @@ public class GerenciadorDePartidas : MonoBehaviour
                 if (contagem < 1)
                 {
                     bola.GetComponent<Rigidbody2D>().isKinematic = false;
-                    bola.GetComponent<Rigidbody2D>().AddForce(bola.PegarVelocidade());
+                    bola.GetComponent<Rigidbody2D>().velocity = bola.PegarVelocidade();
                 }
             }
         }

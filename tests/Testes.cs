@@ -186,16 +186,21 @@ public class Testes
     {
         IniciarJogo();
         Rigidbody2D bola = Corpo(cena.Bola);
+        Motor.Segurar(KeyCode.D);
+        Cena.Quadros(0.05f);
+        Vector2 antes = bola.velocity;
 
         Cena.Tecla(KeyCode.Escape);
         Assert.True(partida.PainelPausa.activeSelf);
         Assert.True(bola.isKinematic && Corpo(cena.Humano).isKinematic);
         Assert.Equal(Vector2.zero, bola.velocity);
+        Assert.Equal(Vector2.zero, Corpo(cena.Humano).velocity);
 
         Cena.Tecla(KeyCode.P);
+        Motor.Soltar(KeyCode.D);
         Assert.False(partida.PainelPausa.activeSelf);
         Assert.False(bola.isKinematic || Corpo(cena.Humano).isKinematic);
-        Assert.NotEqual(Vector2.zero, bola.velocity);
+        Assert.Equal(antes, bola.velocity);
 
         partida.Pausar();
         Assert.True(partida.Pausado);
