@@ -111,7 +111,7 @@ public class Bola : MonoBehaviour
     {
         // Touches count only for a moving ball outside a locked rally, with at least 0.2 s between
         // counts so one contact isn't counted twice.
-        bool podeConsertarOCaralho = rb.velocity.magnitude > 0.5f && !gerenciador.Lock;
+        bool podeContarToque = rb.velocity.magnitude > 0.5f && !gerenciador.Lock;
 
         // Layer 9 is the floor here: a hit gives the point to the other team through timeAtual.
         if (col.gameObject.layer == 9)
@@ -122,12 +122,12 @@ public class Bola : MonoBehaviour
                 timeAtual.PontoMarcadoTxt.text = "Point!";
             }
         }
-        else if ((delay > 0.2f) && col.gameObject.layer == 10 && (podeConsertarOCaralho))
+        else if ((delay > 0.2f) && col.gameObject.layer == 10 && (podeContarToque))
         {
             timeAtual.Toques--;
             delay = 0;
         }
-        else if ((delay > 0.2f) && col.gameObject.layer == 12 && (podeConsertarOCaralho))
+        else if ((delay > 0.2f) && col.gameObject.layer == 12 && (podeContarToque))
         {
             timeAtual.Toques--;
             delay = 0;
