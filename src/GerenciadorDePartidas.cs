@@ -174,7 +174,7 @@ public class GerenciadorDePartidas : MonoBehaviour
 
                 Vitoria = true;
                 Lock = true;
-                if (!time.PegarVitoria())
+                if (!time.PegarPontoMarcado())
                 {
                     PainelVitoria.SetActive(true);
                 }
@@ -354,7 +354,7 @@ public class GerenciadorDePartidas : MonoBehaviour
 
             time.Toques = 3;
 
-            time.SetarVitoria(false);
+            time.SetarPontoMarcado(false);
 
             time.SetarMarcacao(true);
 
@@ -397,7 +397,7 @@ public class GerenciadorDePartidas : MonoBehaviour
 
             time.Toques = 3;
 
-            time.SetarVitoria(false);
+            time.SetarPontoMarcado(false);
 
             time.SetarMarcacao(true);
 

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One team's score and touches; the static vitoria flag is shared by both teams and marks a point
-/// scored and waiting for reset.
+/// One team's score and touches; the static pontoMarcado flag is shared by both teams and marks a
+/// point scored and waiting for reset.
 /// </summary>
 public class GerenciadorDeTime : MonoBehaviour
 {
@@ -21,12 +21,12 @@ public class GerenciadorDeTime : MonoBehaviour
 
     bool podeMarcarPonto;
 
-    bool podeMarcarVar;
+    bool pontoEntregue;
 
     /// <summary>
     /// Static, so a point by either team shows both "point" texts and locks the match.
     /// </summary>
-    static bool vitoria;
+    static bool pontoMarcado;
 
     float contagemAteReset;
 
@@ -37,14 +37,14 @@ public class GerenciadorDeTime : MonoBehaviour
         podeMarcarPonto = marcacao;
     }
 
-    public void SetarVitoria(bool vitoria)
+    public void SetarPontoMarcado(bool pontoMarcado)
     {
-        GerenciadorDeTime.vitoria = vitoria;
+        GerenciadorDeTime.pontoMarcado = pontoMarcado;
     }
 
-    public bool PegarVitoria()
+    public bool PegarPontoMarcado()
     {
-        return vitoria;
+        return pontoMarcado;
     }
 
     public void ResetarContagem()
@@ -86,7 +86,7 @@ public class GerenciadorDeTime : MonoBehaviour
 
         if (!gerenciadorDePartidas.Vitoria)
         {
-            gerenciadorDePartidas.Lock = vitoria;
+            gerenciadorDePartidas.Lock = pontoMarcado;
         }
 
         if (contar && !gerenciadorDePartidas.Pausado)
@@ -108,13 +108,13 @@ public class GerenciadorDeTime : MonoBehaviour
 
                 // Lets this team award a point again only once a rally has restarted, so one rally
                 // gives at most one point.
-                if (podeMarcarVar)
+                if (pontoEntregue)
                 {
                     podeMarcarPonto = true;
-                    podeMarcarVar = false;
+                    pontoEntregue = false;
                 }
             }
-            vitoria = false;
+            pontoMarcado = false;
             contagemAteReset = 0;
             contar = false;
         }
@@ -122,7 +122,7 @@ public class GerenciadorDeTime : MonoBehaviour
 
     void LateUpdate()
     {
-        if (vitoria)
+        if (pontoMarcado)
         {
             PontoMarcadoTxt.gameObject.SetActive(true);
         }
@@ -136,7 +136,7 @@ public class GerenciadorDeTime : MonoBehaviour
     {
         if (!gerenciadorDePartidas.Vitoria)
         {
-            vitoria = true;
+            pontoMarcado = true;
             contar = true;
 
             foreach (var time in transform.parent.GetComponentsInChildren<GerenciadorDeTime>())
@@ -149,7 +149,7 @@ public class GerenciadorDeTime : MonoBehaviour
                     {
                         time.Pontos++;
                         podeMarcarPonto = false;
-                        podeMarcarVar = true;
+                        pontoEntregue = true;
                     }
                 }
             }

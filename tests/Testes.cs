@@ -16,7 +16,7 @@ public class Testes
 
     public Testes()
     {
-        cena.Esquerdo.SetarVitoria(false);
+        cena.Esquerdo.SetarPontoMarcado(false);
     }
 
     static Rigidbody2D Corpo(Component componente) => componente.GetComponent<Rigidbody2D>();
