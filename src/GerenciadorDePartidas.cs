@@ -242,9 +242,7 @@ public class GerenciadorDePartidas : MonoBehaviour
 
         ResetarTudo();
 
-        var timinhos = GetComponentsInChildren<GerenciadorDeTime>();
-
-        foreach (var time in timinhos)
+        foreach (var time in GetComponentsInChildren<GerenciadorDeTime>())
         {
             time.Toques = 3;
         }
