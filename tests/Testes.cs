@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of shared/PLAN.md, then the rules they rest on; each builds the scene anew.
+/// One test for each thing the game does, then the rules they rest on; each builds the scene anew.
 /// </summary>
 public class Testes
 {
